@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class playerCamera : MonoBehaviour
+{
+    public Transform subject;
+    public static bool cameraEnabled = true;
+
+    public GameObject playerPrefab;
+
+    /// <summary>
+    /// subject must be the spawned player, or move is null and the assignment throws.
+    /// </summary>
+    private void Start()
+    {
+        playerPrefab = subject.gameObject;
+        playerMove move = playerPrefab.GetComponent<playerMove>();
+        move.activeCamera = this.gameObject;
+    }
+
+    private void Update()
+    {
+        // Setting false deactivates this object, which stops Update, so the camera cannot turn
+        // itself back on.
+        gameObject.SetActive(cameraEnabled);
+        // Fixed height of 150 above the player for a top-down view.
+        transform.position = new Vector3(subject.transform.position.x, 150,subject.transform.position.z);
+    }
+}
