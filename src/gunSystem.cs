@@ -112,13 +112,10 @@ public class gunSystem : MonoBehaviour
     //fire delay is base of 1
     public float fireDelay;
 
-    /// <summary>
-    /// This local gunFlash hides the field, so only the inspector value reaches ParticleEmit.
-    /// </summary>
     private void Awake()
     {
         //get components
-        ParticleSystem gunFlash = gameObject.GetComponentInChildren<ParticleSystem>();
+        gunFlash = gameObject.GetComponentInChildren<ParticleSystem>();
 
         //new controls
         playerControls = new PlayerControls();
