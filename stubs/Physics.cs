@@ -69,7 +69,7 @@ namespace UnityEngine
         {
             var objects = Engine.live.Where(g => g.activeInHierarchy).ToList();
             foreach (var body in objects.Select(g => g.GetComponent<Rigidbody>()).Where(b => b != null)) body.Move(Time.deltaTime);
-            var colliders = objects.SelectMany(g => g.components.OfType<SphereCollider>()).OrderBy(c => c.id).ToList();
+            var colliders = objects.SelectMany(g => g.components.OfType<SphereCollider>()).ToList();
             var now = new HashSet<(SphereCollider, SphereCollider)>();
             var entered = new List<(SphereCollider a, SphereCollider b)>();
             for (int i = 0; i < colliders.Count; i++)
@@ -78,8 +78,8 @@ namespace UnityEngine
                     SphereCollider a = colliders[i], b = colliders[j];
                     GameObject ga = a.gameObject, gb = b.gameObject;
                     if (ga == gb || ignored[ga.layer, gb.layer]) continue;
-                    if (ga.GetComponent<Rigidbody>() == null && gb.GetComponent<Rigidbody>() == null) continue;
                     if (Vector3.Distance(a.transform.position, b.transform.position) >= a.radius + b.radius) continue;
+                    if (ga.GetComponent<Rigidbody>() == null && gb.GetComponent<Rigidbody>() == null) continue;
                     now.Add((a, b));
                     if (!touching.Contains((a, b))) entered.Add((a, b));
                 }
