@@ -9,7 +9,7 @@ namespace UnityEngine
 
     public class MeshRenderer : Component
     {
-        Material shared;
+        Material current;
         int ownerId;
 
         // Each renderer gets its own copy on first use, so recolouring one leaves the others
@@ -19,10 +19,10 @@ namespace UnityEngine
             {
                 if (ownerId != id)
                 {
-                    shared = new Material { color = shared?.color ?? Color.white };
+                    current = new Material { color = current?.color ?? Color.white };
                     ownerId = id;
                 }
-                return shared;
+                return current;
             }
         }
     }
