@@ -82,12 +82,7 @@ namespace UnityEngine
             {
                 foreach (var h in Hierarchy(g))
                 {
-                    if (h.inScene)
-                        foreach (var mb in Scripts(h))
-                        {
-                            if (h.activeInHierarchy) mb.Send("OnDisable");
-                            mb.Send("OnDestroy");
-                        }
+                    if (h.inScene) Scripts(h).ForEach(Retire);
                     h.components.ForEach(c => c.destroyed = true);
                     h.destroyed = true;
                     live.Remove(h);
@@ -96,15 +91,17 @@ namespace UnityEngine
             }
             else if (o is Component c)
             {
-                if (c is MonoBehaviour mb && c.gameObject.inScene)
-                {
-                    if (c.gameObject.activeInHierarchy) mb.Send("OnDisable");
-                    mb.Send("OnDestroy");
-                }
+                if (c is MonoBehaviour mb && c.gameObject.inScene) Retire(mb);
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
             }
             else o.destroyed = true;
+        }
+
+        static void Retire(MonoBehaviour mb)
+        {
+            if (mb.gameObject.activeInHierarchy) mb.Send("OnDisable");
+            mb.Send("OnDestroy");
         }
 
         // The host ends the run: every object goes, with its OnDisable and OnDestroy, and time,
