@@ -53,11 +53,11 @@ public static class Game
 
     static ParticleSystem Particles(string name, Transform parent) => Make(name, default, parent).AddComponent<ParticleSystem>();
 
-    static GameObject Pickup(pickupClass asset, Color color, Vector3 position)
+    static GameObject Pickup(pickupClass asset, Vector3 position)
     {
         var pickup = Make(asset.pickupName, position);
         Add<pickupScript>(pickup, ("mypickupClass", asset));
-        Paint(pickup, color);
+        Paint(pickup, asset == overclock ? new Color(0, 1, 0) : new Color(1, 1, 0));
         Sphere(pickup, 1, true);
         return pickup;
     }
@@ -107,7 +107,7 @@ public static class Game
         overclock.modifierValue = 0.1f;
         overclock.dropChance = 0.2f;
         overclock.lifeTime = 20;
-        overclockPrefab = Pickup(overclock, new Color(0, 1, 0), Vector3.zero);
+        overclockPrefab = Pickup(overclock, Vector3.zero);
 
         blasterCrate = ScriptableObject.CreateInstance<pickupClass>();
         blasterCrate.pickupName = "Blaster crate";
@@ -116,7 +116,7 @@ public static class Game
         blasterCrate.pickupWeapon = gunPrefab;
         blasterCrate.dropChance = 0.3f;
         blasterCrate.lifeTime = 20;
-        blasterCratePrefab = Pickup(blasterCrate, new Color(1, 1, 0), Vector3.zero);
+        blasterCratePrefab = Pickup(blasterCrate, Vector3.zero);
 
         drone = ScriptableObject.CreateInstance<enemyClass>();
         drone.enemyName = "Drone";
@@ -176,8 +176,8 @@ public static class Game
             foreach (var corner in new[] { new Vector3(40, 0, 40), new Vector3(-40, 0, 40), new Vector3(40, 0, -40), new Vector3(-40, 0, -40) })
                 Make("enemy spawner", corner).tag = "enemySpawnerTag";
 
-            Pickup(blasterCrate, new Color(1, 1, 0), new Vector3(0, 0, 4));
-            Pickup(overclock, new Color(0, 1, 0), new Vector3(4, 0, 0));
+            Pickup(blasterCrate, new Vector3(0, 0, 4));
+            Pickup(overclock, new Vector3(4, 0, 0));
 
             var wall = Make("wall", new Vector3(-20, 0, 0));
             wall.tag = "wall";
