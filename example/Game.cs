@@ -148,7 +148,9 @@ public static class Game
         foreach (var h in hardpoints) h.AddComponent<hardPoint>();
         Add<playerMove>(playerPrefab, ("hardpoints", hardpoints.Select(h => h.transform).ToArray()), ("maxHealth", 100),
             ("maxStamina", 100f), ("consumeTime", 1f), ("flashTime", 1f), ("flashColor", Color.red), ("invulDeltaTime", 0.1f));
-        Add<playerCamera>(Make("camera", default, playerPrefab.transform), ("subject", playerPrefab.transform));
+        var view = Make("camera", default, playerPrefab.transform);
+        view.AddComponent<Camera>();
+        Add<playerCamera>(view, ("subject", playerPrefab.transform));
 
         SceneManager.Register("menu", () =>
         {

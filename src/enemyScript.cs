@@ -76,9 +76,8 @@ public class enemyScript : MonoBehaviour
         particleHit.Play();
         curHealth -= damageValue;
 
-        // The string stop does not match a coroutine started with the IEnumerator overload, so
-        // earlier flashes keep running alongside the new one.
-        StopCoroutine("HitFlash");
+        // HitFlash is this script's only coroutine, so this stops an earlier flash still running.
+        StopAllCoroutines();
         StartCoroutine(HitFlash(toFlash, originalColor, flashColor, flashTime, flashSpeed));
     }
 
@@ -143,11 +142,13 @@ public class enemyScript : MonoBehaviour
     }
 
     /// <summary>
-    /// OnDestroy also runs on scene unload and quit, so score and drops are granted then as well.
+    /// OnDestroy also runs on scene unload and quit, so score and drops are granted only to an
+    /// enemy whose health ran out.
     /// </summary>
     private void OnDestroy()
     {
-        HandleDeath();
+        if (curHealth <= 0)
+            HandleDeath();
     }
 
     void HandleDeath()

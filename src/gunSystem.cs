@@ -163,8 +163,9 @@ public class gunSystem : MonoBehaviour
         MyInput();
 
         //reload if no bullets left
-        if (bulletsLeft <= 0)
+        if (bulletsLeft <= 0 && !reloading)
         {
+            reloading = true;
             Invoke("Reload", reloadTime);
         }
     }

@@ -48,6 +48,9 @@ public class pickupScript : MonoBehaviour
     [SerializeField]
     private Color originalColor;
 
+    //the one flash over the second half of the lifetime
+    private Coroutine flashRoutine;
+
     private void Start()
     {
         
@@ -80,11 +83,11 @@ public class pickupScript : MonoBehaviour
             lifeTimer += 1f * Time.deltaTime;
         }
 
-        // A new Flash coroutine starts every frame in this window, so many run at once and keep
-        // toggling the colour.
+        // Flash starts once, on the first frame of this window, and runs until the lifetime ends.
         if (lifeTimer > (pickupLifeTime / 2f) & lifeTimer < pickupLifeTime)
         {
-            StartCoroutine(Flash(pickupLifeTime / 2f));
+            if (flashRoutine == null)
+                flashRoutine = StartCoroutine(Flash(pickupLifeTime / 2f));
             lifeTimer += 1f * Time.deltaTime;
         }
 

@@ -19,9 +19,8 @@ public class playerCamera : MonoBehaviour
 
     private void Update()
     {
-        // Setting false deactivates this object, which stops Update, so the camera cannot turn
-        // itself back on.
-        gameObject.SetActive(cameraEnabled);
+        // Switches the camera, not this object, so Update keeps running and turns it back on.
+        GetComponent<Camera>().enabled = cameraEnabled;
         // Fixed height of 150 above the player for a top-down view.
         transform.position = new Vector3(subject.transform.position.x, 150,subject.transform.position.z);
     }

@@ -206,10 +206,12 @@ public class playerMove : MonoBehaviour
             {
                 HandleConsume();
                 MoveGunSelectorLeft();
+                // at slot 0 there is no gun to the left, so the next one is found to the right
+                if(gunInventory[inventoryIndexer] == null) MoveGunSelectorRight();
                 timer = 0f;
             }
             
-        }else if(autoConsuming == false && intBinding != 2)// if autoconsume is false and the the player is not holding the consume button then reset progress bar
+        }else if(intBinding != 2)// if autoconsume is false or has no gun in slot and the player is not holding the consume button then reset progress bar
         {
             timer = 0f;
             isConsuming = false;
@@ -256,6 +258,7 @@ public class playerMove : MonoBehaviour
             // Clearing both arrays frees the slot so SpawnGuns can refill it.
             gunInventory[inventoryIndexer] = null;
             gunInventoryNames[inventoryIndexer] = null;
+            activeguns--;
         }
     }
     private void HandleMovement()
@@ -297,13 +300,13 @@ public class playerMove : MonoBehaviour
     {
         if (isSprinting && curStamina > 0)
         {
-            // Sprinting sets the modifier to 0.5, halving the push in HandleMovement.
-            sprintModifier = .5f;
+            // Sprinting sets the modifier to 1.5, raising the push in HandleMovement by half.
+            sprintModifier = 1.5f;
             // Stamina drains at 10 per second while sprinting and refills at the same rate; it can
             // overshoot either bound by one step.
             curStamina -= 10 * Time.deltaTime;
         }
-        else if (isSprinting == false && curStamina < maxStamina)
+        else if (curStamina < maxStamina)
         {
             sprintModifier = 1f;
             curStamina += 10 * Time.deltaTime;
@@ -327,6 +330,7 @@ public class playerMove : MonoBehaviour
                 weaponScript.fireDelay = UnityEngine.Random.Range(1.1f, 1.9f);
                 weaponScript.gunOwner = gameObject;
                 gunInventoryNames[j] = weaponScript.weaponName;
+                activeguns++;
                 break;
             
 
@@ -358,9 +362,8 @@ public class playerMove : MonoBehaviour
             Destroy(other.gameObject);
             Debug.Log("picked up a "+ itemScript.pickupName + "with a description of " + itemScript.pickupDesc);
         }
-        // activeguns is only set to 0 in Awake, so this full-inventory branch runs only when
-        // maxWeapons is 0.
-        if(other.gameObject.tag == "weaponPickupTag" && activeguns >= maxWeapons)
+        // activeguns counts mounted guns, so this branch takes a pickup only when every slot is full.
+        else if(other.gameObject.tag == "weaponPickupTag" && activeguns >= maxWeapons)
         {
             var pickupItem = other.gameObject;
             var itemScript = pickupItem.GetComponent<pickupScript>();

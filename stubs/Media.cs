@@ -1,5 +1,6 @@
 // Stands in for the Unity engine's look and sound: nothing is drawn or heard; renderers keep their
-// colour, particle systems and audio sources whether they play (written here, not Unity's code).
+// colour, cameras whether they are on, particle systems and audio sources whether they play
+// (written here, not Unity's code).
 namespace UnityEngine
 {
     public class Material : Object
@@ -25,6 +26,11 @@ namespace UnityEngine
                 return current;
             }
         }
+    }
+
+    public class Camera : Component
+    {
+        public bool enabled { get; set; } = true;
     }
 
     public class ParticleSystem : Component

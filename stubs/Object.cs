@@ -214,8 +214,7 @@ namespace UnityEngine
             return c;
         }
 
-        // Stops only what StartCoroutine(string) started, and nothing here starts coroutines by name
-        public void StopCoroutine(string methodName) { }
+        public void StopAllCoroutines() => routines.Clear();
 
         public void Invoke(string methodName, float time) =>
             Engine.invokes.Add((this, methodName, Time.time + time, Time.frameCount));

@@ -101,13 +101,18 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void SprintHalvesPushAndDrainsThenRefillsStamina()
+    public void SprintRaisesPushAndDrainsThenRefillsStamina()
     {
         Play("5 leftTrigger");
-        Assert.Equal(0.5f, Move.sprintModifier);
+        Assert.Equal(1.5f, Move.sprintModifier);
         float stamina = Move.curStamina;
         Play("20 leftTrigger");
         Assert.Equal(stamina - 4, Move.curStamina, 3);
+        // held with no stamina left, the push is back to 1 and stamina refills
+        Move.curStamina = 0;
+        Play("1 leftTrigger");
+        Assert.Equal(1f, Move.sprintModifier);
+        Assert.Equal(0.2f, Move.curStamina, 3);
         // FixedUpdate sees the trigger as the last frame's Update read it
         Play("1");
         stamina = Move.curStamina;
@@ -197,13 +202,19 @@ public class JobTests : IDisposable
     public void AutoConsumeEatsSelectedGunAndStepsLeft()
     {
         Mount(3);
-        Play("1 rightShoulder", "1", "1 rightShoulder", "1", "1 buttonNorth", "1");
+        Play("1 rightShoulder", "1", "1 buttonNorth", "1");
         Assert.True(Move.autoConsuming);
         Assert.True(Game.autoConsumeText.gameObject.activeInHierarchy);
         Play("50");
-        Assert.Equal(new[] { "Blaster", "Blaster", "Empty" }, Slots);
-        Assert.Equal(1, Move.inventoryIndexer);
+        Assert.Equal(new[] { "Blaster", "Empty", "Blaster" }, Slots);
+        Assert.Equal(0, Move.inventoryIndexer);
         Assert.Equal(105, playerMove.playerCurHealth);
+
+        // after slot 0 the next gun is to the right; with none left the progress resets
+        Play("110");
+        Assert.Equal(new[] { "Empty", "Empty", "Empty" }, Slots);
+        Assert.Equal(115, playerMove.playerCurHealth);
+        Assert.False(Move.isConsuming);
     }
 
     [Fact]
@@ -224,8 +235,10 @@ public class JobTests : IDisposable
         var gun = Move.gunInventory[0].GetComponent<gunSystem>();
         Play("1 rightTrigger");
         Assert.Equal(0, Count("bulletTag"));
-        // every empty frame queued a Reload, and each refills once more
-        Play("120");
+        // Reload waits reloadTime, then ReloadFinished as long again
+        Play("45");
+        Assert.Equal(0, Field<int>(gun, "bulletsLeft"));
+        Play("10");
         Assert.Equal(10, Field<int>(gun, "bulletsLeft"));
         Assert.False(sfxManager.soundManager.Audio.isPlaying);
 
@@ -241,6 +254,10 @@ public class JobTests : IDisposable
         Assert.True(sfxManager.soundManager.Audio.isPlaying);
         Play("15 rightTrigger");
         Assert.True(Count("bulletTag") > 1);
+        // one reload was queued, so the magazine is not refilled again
+        int left = Field<int>(gun, "bulletsLeft");
+        Play("100");
+        Assert.Equal(left, Field<int>(gun, "bulletsLeft"));
     }
 
     [Fact]
@@ -288,6 +305,11 @@ public class JobTests : IDisposable
         Play("2");
         Assert.True(enemy == null);
         Assert.Equal("10", Game.scoreText.text);
+
+        // an enemy still alive when the game quits scores nothing
+        Spawn(Game.enemyPrefab, new Vector3(10, 0, 0));
+        Engine.Quit();
+        Assert.Equal(10, gameHandler.totalScore);
     }
 
     [Fact]
@@ -356,9 +378,10 @@ public class JobTests : IDisposable
         var colour = renderer.material.color;
         Play("45");
         Assert.Equal(colour, renderer.material.color);
-        bool flashed = false;
-        for (int i = 0; i < 20; i++) { Play("1"); flashed |= renderer.material.color != colour; }
-        Assert.True(flashed);
+        // one flash, a colour change each 0.25 seconds
+        int changes = 0;
+        for (int i = 0; i < 20; i++) { var last = renderer.material.color; Play("1"); changes += last != renderer.material.color ? 1 : 0; }
+        Assert.Equal(2, changes);
         Play("60");
         Assert.True(pickup == null);
 
@@ -385,7 +408,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void CameraFollowsSubjectFromAboveAndSwitchesOff()
+    public void CameraFollowsSubjectFromAboveAndSwitchesOffAndOn()
     {
         var camera = Player.GetComponentInChildren<playerCamera>();
         Play("20 leftStick=1,1");
@@ -396,7 +419,10 @@ public class JobTests : IDisposable
         Assert.Equal(p.z, c.z, 3);
         playerCamera.cameraEnabled = false;
         Play("1");
-        Assert.False(camera.gameObject.activeInHierarchy);
+        Assert.False(camera.GetComponent<Camera>().enabled);
+        playerCamera.cameraEnabled = true;
+        Play("1");
+        Assert.True(camera.GetComponent<Camera>().enabled);
     }
 
     [Fact]
