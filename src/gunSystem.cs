@@ -148,7 +148,6 @@ public class gunSystem : MonoBehaviour
         speed = _weaponClass.speed;
         reloadTime = _weaponClass.reloadTime;
         magazineSize = _weaponClass.magazineSize;
-        magazineSize = _weaponClass.magazineSize;
         bulletsPerTap = _weaponClass.bulletsPerTap;
         allowButtonHold = _weaponClass.allowButtonHold;
         weaponSound = _weaponClass.weaponSound;
