@@ -53,7 +53,7 @@ public class gameHandler : MonoBehaviour
         //spawn player at 0,0,0
         Physics.IgnoreLayerCollision(6, 8);
         Physics.IgnoreLayerCollision(7, 8);
-        myPlayer = Instantiate(playerPrefab, new Vector3(0,0,0), Quaternion.identity);
+        myPlayer = Instantiate(playerPrefab, Vector3.zero, Quaternion.identity);
         myPlayerMove = myPlayer.GetComponent<playerMove>();
     }
 
@@ -97,10 +97,8 @@ public class gameHandler : MonoBehaviour
         }
         else
         {
-            {
-                gunIndicator[myPlayerMove.inventoryIndexer].color = Color.white;
-                gunIndicator[myPlayerMove.inventoryIndexer].gameObject.transform.localScale = new Vector3 (1, 1, 1);
-            }
+            gunIndicator[myPlayerMove.inventoryIndexer].color = Color.white;
+            gunIndicator[myPlayerMove.inventoryIndexer].gameObject.transform.localScale = Vector3.one;
         }
 
         if (myPlayerMove.autoConsuming)
@@ -124,7 +122,7 @@ public class gameHandler : MonoBehaviour
                 result += "Empty" + "\n";
             }
             else
-                result = result + x.ToString() + "\n";
+                result = result + x + "\n";
         }
         return result;
     }
