@@ -37,8 +37,7 @@ public class bulletScript : MonoBehaviour
     {
         if (other.gameObject.tag == "enemyTag")
         {
-            GameObject hit = other.gameObject;
-            enemyScript enemy = hit.GetComponent<enemyScript>();
+            enemyScript enemy = other.gameObject.GetComponent<enemyScript>();
 
             enemy.takeDamage(bulletDamage);
             Destroy(gameObject);

@@ -345,8 +345,7 @@ public class playerMove : MonoBehaviour
         if(other.gameObject.tag == "pickupTag")
         {
             
-            var pickupItem = other.gameObject;
-            var itemScript = pickupItem.GetComponent<pickupScript>(); 
+            var itemScript = other.gameObject.GetComponent<pickupScript>(); 
             // Each pickup shrinks the modifier by a fraction of its current value, e.g. 1 with 0.1
             // gives 0.9, then 0.81, so it never reaches zero for fractions below 1.
             attackSpeedModifier -= (attackSpeedModifier * itemScript.modifierValue);
@@ -356,8 +355,7 @@ public class playerMove : MonoBehaviour
 
         if(other.gameObject.tag == "weaponPickupTag" && activeguns < hardpoints.Length)
         {
-            var pickupItem = other.gameObject;
-            var itemScript = pickupItem.GetComponent<pickupScript>();
+            var itemScript = other.gameObject.GetComponent<pickupScript>();
             SpawnGuns(itemScript.pickupWeapon);
             Destroy(other.gameObject);
             Debug.Log("picked up a "+ itemScript.pickupName + "with a description of " + itemScript.pickupDesc);
@@ -365,8 +363,7 @@ public class playerMove : MonoBehaviour
         // activeguns counts mounted guns, so this branch takes a pickup only when every slot is full.
         else if(other.gameObject.tag == "weaponPickupTag" && activeguns >= maxWeapons)
         {
-            var pickupItem = other.gameObject;
-            var itemScript = pickupItem.GetComponent<pickupScript>();
+            var itemScript = other.gameObject.GetComponent<pickupScript>();
             Destroy(other.gameObject);
             Debug.Log("picked up a "+ itemScript.pickupName + "with a description of " + itemScript.pickupDesc + " but my inventory is full");
         }
@@ -375,11 +372,9 @@ public class playerMove : MonoBehaviour
     {
         if(collision.gameObject.tag == "enemyTag") 
         {
-            var collideObject = collision.gameObject;
-            var enemyScriptReference = collideObject.GetComponent<enemyScript>();
-            int enemyDamageAmount = enemyScriptReference.damage;
+            var enemyScriptReference = collision.gameObject.GetComponent<enemyScript>();
             
-            TakeDamage(enemyDamageAmount);
+            TakeDamage(enemyScriptReference.damage);
         }
     }
     private void TakeDamage(int damageToTake)

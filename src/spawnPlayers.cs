@@ -18,7 +18,6 @@ public class spawnPlayers : MonoBehaviour
         
         // Overwrites the prefab reference with the spawned instance.
         playerPrefab = newPlayer;
-        var player = newPlayer.GetComponent<playerMove>();
     }
 
 }
