@@ -84,7 +84,7 @@ public class pickupScript : MonoBehaviour
         }
 
         // Flash starts once, on the first frame of this window, and runs until the lifetime ends.
-        if (lifeTimer > (pickupLifeTime / 2f) & lifeTimer < pickupLifeTime)
+        if (lifeTimer > (pickupLifeTime / 2f) && lifeTimer < pickupLifeTime)
         {
             if (flashRoutine == null)
                 flashRoutine = StartCoroutine(Flash(pickupLifeTime / 2f));
