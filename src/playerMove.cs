@@ -168,7 +168,7 @@ public class playerMove : MonoBehaviour
         autoConsumeButton = playerControls.Controls.holdConsume.WasPressedThisFrame();
         // Counts held bumpers, 0 to 2; a value of 2 means both are held, which is the manual
         // consume gesture.
-        int intBinding = Convert.ToInt32(rightBumperHeld)+Convert.ToInt32(leftBumperHeld);
+        int bumpersHeld = Convert.ToInt32(rightBumperHeld)+Convert.ToInt32(leftBumperHeld);
         pauseButton = playerControls.Controls.Pause.WasPressedThisFrame();
 
         if(pauseButton)
@@ -211,7 +211,7 @@ public class playerMove : MonoBehaviour
                 timer = 0f;
             }
             
-        }else if(intBinding != 2)// if autoconsume is false or has no gun in slot and the player is not holding the consume button then reset progress bar
+        }else if(bumpersHeld != 2)// if autoconsume is false or has no gun in slot and the player is not holding the consume button then reset progress bar
         {
             timer = 0f;
             isConsuming = false;
@@ -229,7 +229,7 @@ public class playerMove : MonoBehaviour
 
 
         // Manual consume steps right after eating, the opposite direction to auto consume.
-        if(intBinding == 2 && gunInventory[inventoryIndexer]!= null && autoConsuming == false) // if the player is holding both buttons and the autoconsume is false then start progress bar to consume gun in current slot 
+        if(bumpersHeld == 2 && gunInventory[inventoryIndexer]!= null && autoConsuming == false) // if the player is holding both buttons and the autoconsume is false then start progress bar to consume gun in current slot 
         {
             isConsuming = true;
             timer += Time.deltaTime;
@@ -240,7 +240,7 @@ public class playerMove : MonoBehaviour
                 timer = 0f;
             }
             
-        }else if(intBinding != 2 && autoConsuming == false)
+        }else if(bumpersHeld != 2 && autoConsuming == false)
         {
             timer = 0f;
             isConsuming = false;
